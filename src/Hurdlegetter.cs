@@ -26,7 +26,7 @@ public class Hurdlegetter : MonoBehaviour
         {
             levelmanager.totalHurdle--;
 
-            if (levelmanager.totalHurdle > 0)
+            if (levelmanager.totalHurdle >= 0)
             {
                 StartCoroutine(showtext());
             }
