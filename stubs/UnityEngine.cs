@@ -220,10 +220,7 @@ namespace UnityEngine
         public static readonly Vector3 zero = new Vector3();
     }
 
-    public struct Quaternion
-    {
-        public float x, y, z, w;
-    }
+    public struct Quaternion { }
 
     public class Collider : Component { }
 
