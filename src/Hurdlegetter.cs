@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using UnityEngine.UI;
 public class Hurdlegetter : MonoBehaviour
 {
     private LevelManager levelmanager;
